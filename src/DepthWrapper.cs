@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class DepthWrapper : MonoBehaviour {
+    public Texture2D texture;
+
+    private float offset;
+    private float scale;
+
+    public float borderMin = -250.0f;
+    public float borderMax = 250.0f;
+
+
+    public void Awake()
+    {
+        GameInformation inf = GameInformation.Instance;
+        // World units per pixel: with the default borders and a 500-pixel-wide texture, scale is
+        // 1.
+        scale = (borderMax - borderMin) / texture.width;
+    }
+
+    public float GetCurrentDepth(float x, float y)
+    {
+        // The pixel is read from the red channel, which in Unity needs a texture with Read/Write
+        // enabled.
+        int index1 = (int)((borderMax - x)/scale);
+        int index2 = (int)((borderMax - y) / scale);
+        Color col = texture.GetPixel(index1, index2);
+        return col.r;
+    }
+}
