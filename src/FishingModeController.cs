@@ -299,8 +299,8 @@ public class FishingModeController : MonoBehaviour
                         name = catchedFish.engName;
                     }
 
-                    // Passes name, not the localized local, and the mass times 1000.
-                    messageDialog.SetText(string.Format(message, catchedFish.name, (int)(catchedFish.maxMass * 1000f)));
+                    // The fish's name in the current language, and the mass times 1000.
+                    messageDialog.SetText(string.Format(message, name, (int)(catchedFish.maxMass * 1000f)));
                     messageDialog.SetVisibility(true);
                     messageDialog.SetLootAmount(catchedFish);
                     messageDialog.OnNegativeClick(delegate { CloseFishDialog(messageDialog); });
@@ -403,7 +403,7 @@ public class FishingModeController : MonoBehaviour
         // With chance 0.7, 30% of bites are replaced by a random fish of the bait's type.
         if (UnityEngine.Random.Range(0f, 1f) > chance)
         {
-            if (currentBait.fishType == Fish.FishType.Carnevure)
+            if (currentBait.fishType == Fish.FishType.Predator)
             {
                 fishId = gi.GetRandomPredatorId();
             }
