@@ -483,7 +483,7 @@ public class FishingModeController : MonoBehaviour
         if (currentDepth > -max)
         {
             float step = (result - min) / max;
-            result += currentDepth * step;
+            result = min - currentDepth * step;
         }
         else
         {

@@ -51,6 +51,8 @@ public class GameInformation : MonoBehaviour        //Синглтон - объ�
 
     public void Awake()
     {
+        // Set before the session's timer starts below, which asks for Instance at once.
+        instance_ = this;
         DontDestroyOnLoad(this.gameObject);
         
         // The name dialog appears only until a name is stored. The field is prefilled with one
@@ -101,7 +103,10 @@ public class GameInformation : MonoBehaviour        //Синглтон - объ�
         if (arg0.name.Contains("map") || arg0.name.Equals("catching_mode"))
         {
             if (sessionManager == null)
+            {
                 sessionManager = new SessionManager(sessionLength);
+                sessionManager.StartTimer(this);
+            }
         }
         if (arg0.name.Equals("menu"))
             sessionManager = null;
