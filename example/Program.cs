@@ -40,8 +40,8 @@ public class Host
             case "menu": SceneManager.LoadScene("menu"); _ = GameInformation.Instance; break;
             case "play": SceneManager.LoadScene("catching_mode"); break;
             case "type": Object.FindObjectOfType<InputField>().text = line.Substring(4).TrimStart(); break;
-            case "ok": Object.FindObjectsOfType<MessageDialog>().LastOrDefault()?.positiveButton.onClick.Invoke(); break;
-            case "no": Object.FindObjectsOfType<MessageDialog>().LastOrDefault()?.negativeButton.onClick.Invoke(); break;
+            case "ok": Object.FindObjectsOfType<MessageDialog>().LastOrDefault()?.positiveButton?.onClick.Invoke(); break;
+            case "no": Object.FindObjectsOfType<MessageDialog>().LastOrDefault()?.negativeButton?.onClick.Invoke(); break;
             case "spot": GameInformation.Instance.currentDepth = -20f * Object.FindObjectOfType<DepthWrapper>().GetCurrentDepth(Number(words[1]), Number(words[2])); break;
             case "tackle": Tackle(GameInformation.Instance, (int)Number(words[1]), (int)Number(words[2]), (int)Number(words[3]), words.Contains("worm")); break;
             case "tap": controller.ButtonClicked(); break;
