@@ -1,7 +1,6 @@
 // The start: does Unity's part for the game's scripts (scenes, frames, input, animation events) and
 // takes the player's actions as lines on standard input. What the game decides, the scripts decide.
 using System;
-using Object = UnityEngine.Object;
 using System.Collections;
 using System.Globalization;
 using System.Linq;
@@ -9,6 +8,7 @@ using Lean.Localization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public class Host
 {
