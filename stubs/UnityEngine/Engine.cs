@@ -359,7 +359,7 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Behaviours()
         {
-            return GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            return Object.FindObjectsOfType<MonoBehaviour>().ToList();
         }
 
         internal static void Call(Component component, string methodName, object value = null)
