@@ -299,8 +299,8 @@ public class FishingModeController : MonoBehaviour
                         name = catchedFish.engName;
                     }
 
-                    // The fish's name in the current language, and the mass times 1000.
-                    messageDialog.SetText(string.Format(message, name, (int)(catchedFish.maxMass * 1000f)));
+                    // The fish's name in the current language, and its grams.
+                    messageDialog.SetText(string.Format(message, name, Player.Grams(catchedFish)));
                     messageDialog.SetVisibility(true);
                     messageDialog.SetLootAmount(catchedFish);
                     messageDialog.OnNegativeClick(delegate { CloseFishDialog(messageDialog); });
