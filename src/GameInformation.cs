@@ -99,7 +99,7 @@ public class GameInformation : MonoBehaviour        //Синглтон - объ�
     private void SceneLoaded(Scene arg0, LoadSceneMode arg1)
     {
         // A session is made on entering a map or catching scene and kept if one exists, so moving
-        // between those scenes does not restart its timer. The menu drops it.
+        // between those scenes does not restart its timer. The menu drops it and stops its timer.
         if (arg0.name.Contains("map") || arg0.name.Equals("catching_mode"))
         {
             if (sessionManager == null)
@@ -109,7 +109,10 @@ public class GameInformation : MonoBehaviour        //Синглтон - объ�
             }
         }
         if (arg0.name.Equals("menu"))
+        {
             sessionManager = null;
+            StopAllCoroutines();
+        }
     }
 
     /*

@@ -32,28 +32,24 @@ public class SessionManager
         wind = Random.Range(0f, 10f);
         this.time = time;
 
-        // When a player is passed in, this.player is never set and no bots are created.
-        if (player == null)
+        // The object tagged Respawn must have at least five children: child 0 for the player
+        // and 1..4 for the bots.
+        var respawn = GameObject.FindGameObjectWithTag("Respawn");
+
+        if (respawn != null)
         {
-            // The object tagged Respawn must have at least five children: child 0 for the player
-            // and 1..4 for the bots.
-            var respawn = GameObject.FindGameObjectWithTag("Respawn");
+            var respawnTransform = respawn.transform;
 
-            if (respawn != null)
+            this.player = player ?? new Player(respawnTransform.GetChild(0).position);
+
+            for (int i = 0; i < numberOfBots; i++)
             {
-                var respawnTransform = respawn.transform;
-
-                this.player = new Player(respawnTransform.GetChild(0).position);
-
-                for (int i = 0; i < numberOfBots; i++)
-                {
-                    bots.Add(new Player(respawnTransform.GetChild(i + 1).position, "Bot" + (i + 1)));
-                }
+                bots.Add(new Player(respawnTransform.GetChild(i + 1).position, "Bot" + (i + 1)));
             }
-            else
-            {
-                this.player = new Player(Vector3.zero);
-            }
+        }
+        else
+        {
+            this.player = player ?? new Player(Vector3.zero);
         }
     }
 

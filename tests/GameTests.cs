@@ -272,6 +272,17 @@ public class GameTests
     }
 
     [Fact]
+    public void ASessionMadeForAGivenPlayerKeepsItAndMakesTheBots()
+    {
+        Start("menu", "play");
+        var player = new Player(new Vector3(1f, 2f), "Anna");
+        var session = new SessionManager(480f, player);
+        Assert.Same(player, session.player);
+        Assert.Equal(new Vector3(1f, 2f), session.Position);
+        Assert.Equal(new Vector3(40f, 0f), session.bots[3].position);
+    }
+
+    [Fact]
     public void MovingBetweenSessionScenesKeepsOneCountdown()
     {
         Start("menu", "play", "wait 10");
@@ -280,5 +291,7 @@ public class GameTests
         Play("wait 10", "play");
         Assert.Same(session, GameInformation.Instance.sessionManager);
         Assert.InRange(session.time, 459f, 460f);
+        Play("menu", "wait 480");
+        Assert.DoesNotContain("sound: timeout", screen.ToString());
     }
 }
