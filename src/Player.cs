@@ -52,6 +52,6 @@ public class Player
 
     public static int GoldLoot(Fish fish)
     {
-        return (int)fish.maxMass;
+        return Grams(fish) / 1000;
     }
 }
