@@ -175,17 +175,17 @@ public class GameInformation : MonoBehaviour        //Синглтон - объ�
 
     private void OnApplicationQuit()
     {
-        SaveInvenotry();
+        SaveInventory();
         SaveFriendList();
     }
 
     private void OnApplicationPause()
     {
-        SaveInvenotry();        //Вызывается при ухода с приложения на андроиде
+        SaveInventory();        //Вызывается при ухода с приложения на андроиде
         SaveFriendList();
     }
 
-    public void SaveInvenotry()
+    public void SaveInventory()
     {
         // Nothing is written unless saveLocally is set. The JSON getters work either way.
         if (saveLocally)
