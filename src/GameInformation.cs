@@ -73,7 +73,7 @@ public class GameInformation : MonoBehaviour        //Синглтон - объ�
         // table is refreshed with its own index.
         inventory = Inventory.Load();
         friendList = FriendList.Load();
-        InitFishedIds();
+        InitFishIds();
         for (int i=0; i<baitInfo.Length; i++)
             inventory.RefreshBaitsId(i, baitInfo[i]);
         inventory.RefreshRodId(rodInfo);
@@ -96,11 +96,11 @@ public class GameInformation : MonoBehaviour        //Синглтон - объ�
     public float sessionLength = 480f;
     public SessionManager sessionManager;
     public SoundController soundManager;
-    private void SceneLoaded(Scene arg0, LoadSceneMode arg1)
+    private void SceneLoaded(Scene scene, LoadSceneMode mode)
     {
         // A session is made on entering a map or catching scene and kept if one exists, so moving
         // between those scenes does not restart its timer. The menu drops it and stops its timer.
-        if (arg0.name.Contains("map") || arg0.name.Equals("catching_mode"))
+        if (scene.name.Contains("map") || scene.name.Equals("catching_mode"))
         {
             if (sessionManager == null)
             {
@@ -108,7 +108,7 @@ public class GameInformation : MonoBehaviour        //Синглтон - объ�
                 sessionManager.StartTimer(this);
             }
         }
-        if (arg0.name.Equals("menu"))
+        if (scene.name.Equals("menu"))
         {
             sessionManager = null;
             StopAllCoroutines();
@@ -121,7 +121,7 @@ public class GameInformation : MonoBehaviour        //Синглтон - объ�
       Это нужно для того, чтобы при ловле рыбы можно было брать рыбок в зависимости от типа используемой наживки.
      */
     private List<int> predatorFishIds, herbivoreFishIds;
-    public void InitFishedIds()
+    public void InitFishIds()
     {
         predatorFishIds = new List<int>();
         herbivoreFishIds = new List<int>();
