@@ -22,9 +22,9 @@ public class DepthWrapper : MonoBehaviour {
     {
         // The pixel is read from the red channel, which in Unity needs a texture with Read/Write
         // enabled.
-        int index1 = (int)((borderMax - x)/scale);
-        int index2 = (int)((borderMax - y) / scale);
-        Color col = texture.GetPixel(index1, index2);
+        int pixelX = (int)((borderMax - x)/scale);
+        int pixelY = (int)((borderMax - y) / scale);
+        Color col = texture.GetPixel(pixelX, pixelY);
         return col.r;
     }
 }
