@@ -476,20 +476,20 @@ public class FishingModeController : MonoBehaviour
     /// </summary>
     public float getRandomMassFromDepth(float maxAccRodMass, float maxRodMass,float currentDepth,Fish fish)
     {
-        float min = 0.05f;
-        float max = fish.HabitableDepth;
+        float minMass = 0.05f;
+        float habitableDepth = fish.HabitableDepth;
         float result = Mathf.Min(maxRodMass, fish.maxMass);
         
-        if (currentDepth > -max)
+        if (currentDepth > -habitableDepth)
         {
-            float step = (result - min) / max;
-            result = min - currentDepth * step;
+            float step = (result - minMass) / habitableDepth;
+            result = minMass - currentDepth * step;
         }
         else
         {
-            var maxDepth = 20f - max;
-            var diffY = (result - min) / maxDepth;
-            result += (currentDepth + max) * diffY;
+            var maxDepth = 20f - habitableDepth;
+            var diffY = (result - minMass) / maxDepth;
+            result += (currentDepth + habitableDepth) * diffY;
         }
 
         Debug.Log(result);
@@ -498,7 +498,7 @@ public class FishingModeController : MonoBehaviour
         {
             return result;
         }
-        return UnityEngine.Random.Range(min, result);
+        return UnityEngine.Random.Range(minMass, result);
     }
 
     public void SetLastBait(GameObject lastBait)
