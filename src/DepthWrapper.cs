@@ -12,7 +12,7 @@ public class DepthWrapper : MonoBehaviour {
 
     public void Awake()
     {
-        GameInformation inf = GameInformation.Instance;
+        _ = GameInformation.Instance;
         // World units per pixel: with the default borders and a 500-pixel-wide texture, scale is
         // 1.
         scale = (borderMax - borderMin) / texture.width;
