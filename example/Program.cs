@@ -18,7 +18,8 @@ public class Host
     public Host(string dataFolder)
     {
         EngineLoop.Reset();
-        Application.persistentDataPath = dataFolder;
+        // Unity's persistentDataPath always exists.
+        Application.persistentDataPath = System.IO.Directory.CreateDirectory(dataFolder).FullName;
         LeanLocalization.CurrentLanguage = "English";
         SceneManager.build = Build;
     }
