@@ -19,7 +19,8 @@ public class Host
     {
         EngineLoop.Reset();
         // Unity's persistentDataPath always exists.
-        Application.persistentDataPath = System.IO.Directory.CreateDirectory(dataFolder).FullName;
+        System.IO.Directory.CreateDirectory(dataFolder);
+        Application.persistentDataPath = dataFolder;
         LeanLocalization.CurrentLanguage = "English";
         SceneManager.build = Build;
     }
